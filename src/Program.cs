@@ -2050,7 +2050,7 @@ namespace ADRF6720
             // All later control transfers are vendor request 0xb0; Write_Click and the reads rely
             // on this setup.
             myDevice.ControlEndPt.Target = CyConst.TGT_DEVICE;
-            myDevice.ControlEndPt.Target = CyConst.REQ_VENDOR;
+            myDevice.ControlEndPt.ReqType = CyConst.REQ_VENDOR;
             myDevice.ControlEndPt.ReqCode = 0xb0;
 
 
