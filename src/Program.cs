@@ -237,6 +237,7 @@ namespace ADRF6720
             mainform.checkbox_reg01_b7.Text = "LO_DRV1X_EN";
             mainform.checkbox_reg01_b8.Text = "LO_DRV2X_EN";
             mainform.checkbox_reg01_b10.Text = "MOD_EN";
+            mainform.checkbox_reg01_b0.Click += new System.EventHandler(checkbox_reg01_b0_Click);
             mainform.checkbox_reg01_b1.Click += new System.EventHandler(checkbox_reg01_b1_Click);
             mainform.checkbox_reg01_b2.Click += new System.EventHandler(checkbox_reg01_b2_Click);
             mainform.checkbox_reg01_b3.Click += new System.EventHandler(checkbox_reg01_b3_Click);
@@ -892,7 +893,7 @@ namespace ADRF6720
         private static void checkbox_reg01_b0_Click(object sender, EventArgs e)
         {
             if (mainform.checkbox_reg01_b0.Checked == true) Reg01 = Reg01 | 0b1;
-            else Reg01 = Reg01 & 0b111111111101;
+            else Reg01 = Reg01 & 0b111111111110;
 
             mainform.textbox_Address.Text = "1"; mainform.textbox_write_Data.Text = String.Format("{0}", Reg01);
             Write_Click(null, null);  //call the button click write routine
@@ -1379,7 +1380,7 @@ namespace ADRF6720
             //INCLUDE DIV_MODE BIT IN REGISTER 2
             Reg02 = (int)(INT + (Int32)(DIV_MODE << 11));
             Address = 0x02; Data = (UInt16)(Reg02);
-
+            mainform.textbox_Address.Text = "2"; mainform.textbox_write_Data.Text = String.Format("{0}", Reg02);
             Write_Click(null, null);  //call the button click write routine 
 
             // The step size only applies in fractional mode, so the box is hidden in integer mode.
@@ -1781,7 +1782,7 @@ namespace ADRF6720
                 mainform.combobox_clk_edge.SelectedIndex = ((Reg40_read & 0b11));
                 // CPCTRL codes above 4 are shown as index 4.
                 if ((Reg40_read & 0b11100) > 0b10000) mainform.combobox_cpctrl.SelectedIndex = 4; else mainform.combobox_cpctrl.SelectedIndex = ((Reg40_read & 0b11100) / 4);
-                mainform.combobox_abldly.SelectedIndex = ((Reg40 & 0b1100000) / 32);
+                mainform.combobox_abldly.SelectedIndex = ((Reg40_read & 0b1100000) / 32);
 
                 
 
@@ -1807,7 +1808,6 @@ namespace ADRF6720
 
                 mainform.combobox_dith_mag.SelectedIndex = (Reg42_read & 0b110) / 2;
                 mainform.combobox_dith_en.SelectedIndex = (Reg42_read & 0b1000) / 8;
-                mainform.combobox_sdm_divd_clr.SelectedIndex = (Reg42_read & 0b10) / 2;
               
 
 
@@ -2272,7 +2272,7 @@ namespace ADRF6720
 
             Console.WriteLine("the current directory is " + Directory.GetCurrentDirectory());
 
-            imageFiles = Directory.GetFiles(Directory.GetCurrentDirectory() + "\\device_save_states", "*.txt");
+            imageFiles = Directory.GetFiles(Path.Combine(Directory.GetCurrentDirectory(), "device_save_states"), "*.txt");
             Console.WriteLine("the number of .txt files in the dir is {0}", imageFiles.Length);
                                                                                                                                                                                                                                                                         
             if (mainform.textBox_textfile.Text.Length>0) file_path = mainform.textBox_textfile.Text; else file_path = "ADRF6720_REGs_Saved";
@@ -2281,7 +2281,7 @@ namespace ADRF6720
 
             for (int i = 0; i < imageFiles.Length; i++)
             {
-                if (imageFiles[i] == (Directory.GetCurrentDirectory() +"\\device_save_states\\"+ file_path + ".txt"))
+                if (imageFiles[i] == Path.Combine(Directory.GetCurrentDirectory(), "device_save_states", file_path + ".txt"))
                 {
 
                     Console.WriteLine("the correct file is {0}", imageFiles[i]);
