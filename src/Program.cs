@@ -765,7 +765,7 @@ namespace ADRF6720
         private static void textBox_ref_in_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
 
-            if (e.KeyCode.ToString() == "Return")
+            if (e.KeyCode == Keys.Return)
             {
                 // Double.Parse throws on text that does not parse as a number.
                 pll_ref_in = Double.Parse(mainform.textBox_ref_in.Text); //value in MHz
@@ -811,7 +811,7 @@ namespace ADRF6720
         private static void textBox_step_size_mult_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
 
-            if (e.KeyCode.ToString() == "Return")
+            if (e.KeyCode == Keys.Return)
             {
                 lo_out_step_size_mult = Double.Parse(mainform.textBox_step_size_mult.Text); //value in Hz
                 if (read_back_file == false) calc_synth();
@@ -822,7 +822,7 @@ namespace ADRF6720
         private static void textBox_step_size_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
          
-            if (e.KeyCode.ToString() == "Return")
+            if (e.KeyCode == Keys.Return)
             {
                 lo_out_step_size = Double.Parse(mainform.textBox_step_size.Text); //value in Hz
                 if (read_back_file == false) calc_synth();
@@ -832,7 +832,7 @@ namespace ADRF6720
         private static void textBox_lo_out_freq_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
            
-            if (e.KeyCode.ToString() == "Return")
+            if (e.KeyCode == Keys.Return)
             {
                 lo_out_freq = Double.Parse(mainform.textBox_lo_out_freq.Text); //value in MHz
                 if (read_back_file == false) calc_synth();
