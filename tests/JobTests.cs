@@ -182,6 +182,7 @@ namespace ADRF6720.Tests
             Start();
             Tune("2000");
             Set(64, 0x45);
+            Set(66, 0);
             Set(68, 2);
             Click(W.button_dut_to_gui);
 
@@ -300,6 +301,15 @@ namespace ADRF6720.Tests
 
             Assert.Equal(new[] { 52, 128, 1536 }, new[] { Reg(2), Reg(3), Reg(4) });
             Assert.Equal(new[] { "52", "128", "1536", "38.4" }, new[] { W.textBox_int.Text, W.textBox_frac.Text, W.textBox_mod.Text, W.textBox_pfd_freq.Text });
+
+            // Enter in each of the other boxes recomputes too.
+            Enter(W.textBox_ref_in, "76.8");
+            Assert.Equal(104, Reg(2));
+            Enter(W.textBox_step_size, "50");
+            Assert.Equal(new[] { 104, 64, 384 }, new[] { Reg(2), Reg(3), Reg(4) });
+            Click(W.button_ClearWrite);
+            Enter(W.textBox_step_size_mult, "2");
+            Assert.Contains("0x02:0x0068", W.textBoxData.Text);
         }
 
         [Fact]
