@@ -91,6 +91,18 @@ namespace ADRF6720.Tests
             Enter(W.textBox_lo_out_freq, lo);
         }
 
+        // Each click, on and off, leaves the box's bit in the register as the box shows it.
+        static void AssertEachClickWritesItsBit(CheckBox[] boxes, int[] bits, int address)
+        {
+            for (int i = 0; i < boxes.Length; i++)
+            {
+                Click(boxes[i]);
+                Assert.Equal(boxes[i].Checked, (Reg(address) >> bits[i] & 1) == 1);
+                Click(boxes[i]);
+                Assert.Equal(boxes[i].Checked, (Reg(address) >> bits[i] & 1) == 1);
+            }
+        }
+
         static void Handler(string name)
         {
             typeof(Program).GetMethod(name, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { null, null });
@@ -247,14 +259,7 @@ namespace ADRF6720.Tests
             Start();
             var boxes = new[] { W.checkbox_reg01_b0, W.checkbox_reg01_b1, W.checkbox_reg01_b2, W.checkbox_reg01_b3, W.checkbox_reg01_b4,
                 W.checkbox_reg01_b5, W.checkbox_reg01_b6, W.checkbox_reg01_b7, W.checkbox_reg01_b8, W.checkbox_reg01_b10 };
-            var bits = new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 10 };
-            for (int i = 0; i < boxes.Length; i++)
-            {
-                Click(boxes[i]);
-                Assert.Equal(boxes[i].Checked, (Reg(1) >> bits[i] & 1) == 1);
-                Click(boxes[i]);
-                Assert.Equal(boxes[i].Checked, (Reg(1) >> bits[i] & 1) == 1);
-            }
+            AssertEachClickWritesItsBit(boxes, new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 10 }, 1);
 
             // Clearing bit 0 leaves VCO_LDO_EN (bit 1) alone.
             Check(W.checkbox_reg01_b1, true);
@@ -269,13 +274,7 @@ namespace ADRF6720.Tests
             Start();
             var boxes = new[] { W.checkbox_reg10_b01, W.checkbox_reg10_b02, W.checkbox_reg10_b03, W.checkbox_reg10_b04, W.checkbox_reg10_b05,
                 W.checkbox_reg10_b06, W.checkbox_reg10_b07, W.checkbox_reg10_b08, W.checkbox_reg10_b09, W.checkbox_reg10_b10 };
-            for (int i = 0; i < boxes.Length; i++)
-            {
-                Click(boxes[i]);
-                Assert.Equal(boxes[i].Checked, (Reg(16) >> (i + 1) & 1) == 1);
-                Click(boxes[i]);
-                Assert.Equal(boxes[i].Checked, (Reg(16) >> (i + 1) & 1) == 1);
-            }
+            AssertEachClickWritesItsBit(boxes, new[] { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10 }, 16);
         }
 
         [Fact]
