@@ -1671,10 +1671,6 @@ namespace ADRF6720
                 mainform.combobox_VCO_LDO_R2SEL.SelectedIndex = ((Reg22_read & 0b111100000000) / 256); 
                 mainform.combobox_VCO_LDO_R4SEL.SelectedIndex = ((Reg22_read & 0b1111000000000000) / 4096);
 
-                // These use Reg49_read from the previous readback, because register 0x49 is read
-                // further down. On the first call both are still 0.
-                mainform.comboBox_VTUNE_DAC_OFFSET.SelectedIndex = (Reg49_read & 0b111111111);
-                mainform.comboBox_VTUNE_DAC_SLOPE.SelectedIndex = (Reg49_read & 0b11111000000000) / 512;
 
 
                 // This is the inverse of calc_synth. For example, with pfd 38.4, INT 52, FRAC 128,
@@ -1799,15 +1795,6 @@ namespace ADRF6720
                 Reg42_read = (int)(buf[0] * 256 + buf[1]);
                 Reg42 = Reg42_read;
 
-                // Uses Reg43_read from the previous readback, because register 0x43 is read later
-                // in this method. The index is capped at 1549.
-                if ((Reg43_read & 0b11111111111) > 1549)
-                    mainform.combobox_dith_val.SelectedIndex = (Reg42_read & 0b1) * 4096 + 1549;
-                else
-                    mainform.combobox_dith_val.SelectedIndex = ((Reg42_read & 0b1) * 4096 + (Reg43_read & 0b11111111111));
-
-                mainform.combobox_dith_mag.SelectedIndex = (Reg42_read & 0b110) / 2;
-                mainform.combobox_dith_en.SelectedIndex = (Reg42_read & 0b1000) / 8;
               
 
 
@@ -1824,6 +1811,15 @@ namespace ADRF6720
                 mainform.textBox_read_0x43.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
                 Reg43_read = (int)(buf[0] * 256 + buf[1]);
                 Reg43 = Reg43_read;
+
+                // The index is capped at 1549.
+                if ((Reg43_read & 0b11111111111) > 1549)
+                    mainform.combobox_dith_val.SelectedIndex = (Reg42_read & 0b1) * 4096 + 1549;
+                else
+                    mainform.combobox_dith_val.SelectedIndex = ((Reg42_read & 0b1) * 4096 + (Reg43_read & 0b11111111111));
+
+                mainform.combobox_dith_mag.SelectedIndex = (Reg42_read & 0b110) / 2;
+                mainform.combobox_dith_en.SelectedIndex = (Reg42_read & 0b1000) / 8;
 
 
                 myDevice.ControlEndPt.Direction = CyConst.DIR_TO_DEVICE;
@@ -1907,6 +1903,8 @@ namespace ADRF6720
                 mainform.textBox_read_0x49.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
                 Reg49_read = (int)(buf[0] * 256 + buf[1]);
                 Reg49 = Reg49_read;
+                mainform.comboBox_VTUNE_DAC_OFFSET.SelectedIndex = (Reg49_read & 0b111111111);
+                mainform.comboBox_VTUNE_DAC_SLOPE.SelectedIndex = (Reg49_read & 0b11111000000000) / 512;
 
                 myDevice.ControlEndPt.Direction = CyConst.DIR_TO_DEVICE;
                 mainform.textbox_Address.Text = "5";
@@ -1966,9 +1964,9 @@ namespace ADRF6720
                 if (mainform.textbox_Address.Text == "127")
                 {
                     // PART_ID is 12 bits: the low nibble of the high byte times 256, plus the low
-                    // byte. SIF_VER is left in place in the upper nibble without shifting.
+                    // byte. SIF_VER is the upper nibble of the high byte.
                     int PART_ID = (Int32)(buf[0] & 0b1111) * 256 + (Int32)(buf[1]);
-                    int SIF_VER = (Int32)(buf[0] & 0b11110000);
+                    int SIF_VER = (Int32)(buf[0] & 0b11110000) >> 4;
                     mainform.textBox_PART_ID.Text = String.Format("{0}", PART_ID);
                     mainform.textBox_SIF_VER.Text = String.Format("{0}", SIF_VER );
                 }

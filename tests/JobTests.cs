@@ -195,7 +195,9 @@ namespace ADRF6720.Tests
             Tune("2000");
             Set(64, 0x45);
             Set(66, 0);
+            Set(67, 5);
             Set(68, 2);
+            Set(73, 0x201);
             Click(W.button_dut_to_gui);
 
             Assert.Equal("0x0034", W.textBox_read_0x02.Text);
@@ -204,6 +206,8 @@ namespace ADRF6720.Tests
             Assert.Equal(0x45, Reg(64));
             Assert.Equal(1, W.combobox_sdm_divd_clr.SelectedIndex);
             Assert.Equal(2, Reg(68));
+            Assert.Equal(new[] { 5, 1, 1 }, new[] { W.combobox_dith_val.SelectedIndex, W.comboBox_VTUNE_DAC_OFFSET.SelectedIndex, W.comboBox_VTUNE_DAC_SLOPE.SelectedIndex });
+            Assert.Equal(new[] { 5, 0x201 }, new[] { Reg(67), Reg(73) });
             Assert.Equal(4000, double.Parse(W.textBox_VCO_freq.Text), 6);
             Assert.Equal(2000, double.Parse(W.textBox_lo_out_freq.Text), 6);
             Assert.Equal(25, double.Parse(W.textBox_step_size.Text), 6);
@@ -229,7 +233,7 @@ namespace ADRF6720.Tests
             Assert.Equal(new[] { 4, 2, 10, 3 }, new[] { W.combobox_vco_sel.SelectedIndex, W.combobox_LO_DRV_LVL.SelectedIndex, W.combobox_VCO_LDO_R2SEL.SelectedIndex, W.combobox_VCO_LDO_R4SEL.SelectedIndex });
             Assert.Equal(new[] { 2, 3 }, new[] { W.combobox_bal_cin_1.SelectedIndex, W.combobox_bal_cout_1.SelectedIndex });
             Assert.Equal(new[] { 0, 4, 3 }, new[] { W.combobox_clk_edge.SelectedIndex, W.combobox_cpctrl.SelectedIndex, W.combobox_abldly.SelectedIndex });
-            Assert.Equal(new[] { "1", "2", "5", "1", "837", "80" }, new[] { W.textBox_FE_VER.Text, W.textBox_BE_VER.Text, W.textBox_VARIANT.Text, W.textBox_IS_RESET.Text, W.textBox_PART_ID.Text, W.textBox_SIF_VER.Text });
+            Assert.Equal(new[] { "1", "2", "5", "1", "837", "5" }, new[] { W.textBox_FE_VER.Text, W.textBox_BE_VER.Text, W.textBox_VARIANT.Text, W.textBox_IS_RESET.Text, W.textBox_PART_ID.Text, W.textBox_SIF_VER.Text });
         }
 
         [Fact]
