@@ -888,12 +888,16 @@ namespace ADRF6720
 
             mainform.textbox_Address.Text = "1"; mainform.textbox_write_Data.Text = String.Format("{0}", Reg01);
             Write_Click(null, null);  //call the button click write routine
+
+            Reg10 = Reg10 | 0b00000110000;
+            mainform.textbox_Address.Text = "16"; mainform.textbox_write_Data.Text = String.Format("{0}", Reg10);
+            Write_Click(null, null);  //call the button click write routine
         }
  
         private static void checkbox_reg01_b0_Click(object sender, EventArgs e)
         {
             if (mainform.checkbox_reg01_b0.Checked == true) Reg01 = Reg01 | 0b1;
-            else Reg01 = Reg01 & 0b111111111110;
+            else Reg01 = Reg01 & 0b1111111111111110;
 
             mainform.textbox_Address.Text = "1"; mainform.textbox_write_Data.Text = String.Format("{0}", Reg01);
             Write_Click(null, null);  //call the button click write routine
@@ -902,7 +906,7 @@ namespace ADRF6720
         private static void checkbox_reg01_b1_Click(object sender, EventArgs e)
         {
             if (mainform.checkbox_reg01_b1.Checked == true) Reg01 = Reg01 | 0b10;
-            else Reg01 = Reg01 & 0b111111111100;
+            else Reg01 = Reg01 & 0b1111111111111101;
 
             mainform.textbox_Address.Text = "1"; mainform.textbox_write_Data.Text = String.Format("{0}", Reg01);
             Write_Click(null, null);  //call the button click write routine
@@ -911,7 +915,7 @@ namespace ADRF6720
         private static void checkbox_reg01_b2_Click(object sender, EventArgs e)
         {
             if (mainform.checkbox_reg01_b2.Checked == true) Reg01 = Reg01 | 0b100;
-            else Reg01 = Reg01 & 0b111111111010;
+            else Reg01 = Reg01 & 0b1111111111111011;
 
             mainform.textbox_Address.Text = "1"; mainform.textbox_write_Data.Text = String.Format("{0}", Reg01);
             Write_Click(null, null);  //call the button click write routine
@@ -920,7 +924,7 @@ namespace ADRF6720
         private static void checkbox_reg01_b3_Click(object sender, EventArgs e)
         {
             if (mainform.checkbox_reg01_b3.Checked == true) Reg01 = Reg01 | 0b1000;
-            else Reg01 = Reg01 & 0b111111110110;
+            else Reg01 = Reg01 & 0b1111111111110111;
 
             mainform.textbox_Address.Text = "1"; mainform.textbox_write_Data.Text = String.Format("{0}", Reg01);
             Write_Click(null, null);  //call the button click write routine
@@ -929,7 +933,7 @@ namespace ADRF6720
         private static void checkbox_reg01_b4_Click(object sender, EventArgs e)
         {
             if (mainform.checkbox_reg01_b4.Checked == true) Reg01 = Reg01 | 0b10000;
-            else Reg01 = Reg01 & 0b111111101110;
+            else Reg01 = Reg01 & 0b1111111111101111;
 
             mainform.textbox_Address.Text = "1"; mainform.textbox_write_Data.Text = String.Format("{0}", Reg01);
             Write_Click(null, null);  //call the button click write routine
@@ -938,7 +942,7 @@ namespace ADRF6720
         private static void checkbox_reg01_b5_Click(object sender, EventArgs e)
         {
             if (mainform.checkbox_reg01_b5.Checked == true) Reg01 = Reg01 | 0b100000;
-            else Reg01 = Reg01 & 0b111111011110;
+            else Reg01 = Reg01 & 0b1111111111011111;
 
             mainform.textbox_Address.Text = "1"; mainform.textbox_write_Data.Text = String.Format("{0}", Reg01);
             Write_Click(null, null);  //call the button click write routine
@@ -947,7 +951,7 @@ namespace ADRF6720
         private static void checkbox_reg01_b6_Click(object sender, EventArgs e)
         {
             if (mainform.checkbox_reg01_b6.Checked == true) Reg01 = Reg01 | 0b1000000;
-            else Reg01 = Reg01 & 0b111110111110;
+            else Reg01 = Reg01 & 0b1111111110111111;
 
             mainform.textbox_Address.Text = "1"; mainform.textbox_write_Data.Text = String.Format("{0}", Reg01);
             Write_Click(null, null);  //call the button click write routine
@@ -956,7 +960,7 @@ namespace ADRF6720
         private static void checkbox_reg01_b7_Click(object sender, EventArgs e)
         {
             if (mainform.checkbox_reg01_b7.Checked == true) Reg01 = Reg01 | 0b10000000;
-            else Reg01 = Reg01 & 0b111101111110;
+            else Reg01 = Reg01 & 0b1111111101111111;
 
             mainform.textbox_Address.Text = "1"; mainform.textbox_write_Data.Text = String.Format("{0}", Reg01);
             Write_Click(null, null);  //call the button click write routine
@@ -965,7 +969,7 @@ namespace ADRF6720
         private static void checkbox_reg01_b8_Click(object sender, EventArgs e)
         {
             if (mainform.checkbox_reg01_b8.Checked == true) Reg01 = Reg01 | 0b100000000;
-            else Reg01 = Reg01 & 0b111011111110;
+            else Reg01 = Reg01 & 0b1111111011111111;
 
             mainform.textbox_Address.Text = "1"; mainform.textbox_write_Data.Text = String.Format("{0}", Reg01);
             Write_Click(null, null);  //call the button click write routine
@@ -974,7 +978,7 @@ namespace ADRF6720
         private static void checkbox_reg01_b10_Click(object sender, EventArgs e)
         {
             if (mainform.checkbox_reg01_b10.Checked == true) Reg01 = Reg01 | 0b10000000000;
-            else Reg01 = Reg01 & 0b101111111110;
+            else Reg01 = Reg01 & 0b1111101111111111;
 
             mainform.textbox_Address.Text = "1"; mainform.textbox_write_Data.Text = String.Format("{0}", Reg01);
             Write_Click(null, null);  //call the button click write routine
@@ -1483,11 +1487,13 @@ namespace ADRF6720
                 if ((Reg01_read & 0b100000000) == 0) mainform.checkbox_reg01_b8.Checked = false; else mainform.checkbox_reg01_b8.Checked = true;
                 
                 // Changing SelectedIndex raises SelectedIndexChanged. For this combobox that runs
-                // comboBox_QUAD_DIV_EN_Click, which rewrites registers 1 and 34 during the
-                // readback.
+                // comboBox_QUAD_DIV_EN_Click, which presets registers 1 and 34, so it is unhooked
+                // while the readback shows the range.
+                mainform.comboBox_QUAD_DIV_EN.SelectedIndexChanged -= new System.EventHandler(comboBox_QUAD_DIV_EN_Click);
                 if ((Reg01_read & 0b1000000000) == 0) 
                     mainform.comboBox_QUAD_DIV_EN.SelectedIndex = 0; 
                     else mainform.comboBox_QUAD_DIV_EN.SelectedIndex = 1;
+                mainform.comboBox_QUAD_DIV_EN.SelectedIndexChanged += new System.EventHandler(comboBox_QUAD_DIV_EN_Click);
 
                 if ((Reg01_read & 0b10000000000) == 0) mainform.checkbox_reg01_b10.Checked = false; else mainform.checkbox_reg01_b10.Checked = true;
 
@@ -1665,7 +1671,7 @@ namespace ADRF6720
                 // them directly.
                 if ((Reg22_read & 0b1000) == 0) { mainform.checkbox_DIV4_EN.Checked = false; DIV4_EN = 0;} else { mainform.checkbox_DIV4_EN.Checked = true; DIV4_EN = 1;}
                 if ((Reg22_read & 0b10000) == 0) { mainform.checkbox_DIV8_EN.Checked = false; DIV8_EN = 0;} else { mainform.checkbox_DIV8_EN.Checked = true; DIV8_EN = 1; }
-                if ((Reg22_read & 0b100000) == 0) mainform.checkbox_DRVDIV2_EN.Checked = false; else mainform.checkbox_DRVDIV2_EN.Checked = true;
+                if ((Reg22_read & 0b100000) == 0) { mainform.checkbox_DRVDIV2_EN.Checked = false; DRVDIV2_EN = 0; } else { mainform.checkbox_DRVDIV2_EN.Checked = true; DRVDIV2_EN = 1; }
 
                 mainform.combobox_LO_DRV_LVL.SelectedIndex =((Reg22_read & 0b11000000) / 64);
                 mainform.combobox_VCO_LDO_R2SEL.SelectedIndex = ((Reg22_read & 0b111100000000) / 256); 
@@ -2015,6 +2021,8 @@ namespace ADRF6720
             usb_connected = true;
 
             usbDevices = new USBDeviceList(CyConst.DEVICES_CYUSB);
+            usbDevices.DeviceAttached += new EventHandler(usbDevices_DeviceAttached);
+            usbDevices.DeviceRemoved += new EventHandler(usbDevices_DeviceRemoved);
             myDevice = usbDevices[0x0456, 0x7050] as CyFX2Device; 
 
             mainform.textBox_usb_connected.Text = "FX2 USB device found, connected";

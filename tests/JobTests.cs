@@ -198,6 +198,8 @@ namespace ADRF6720.Tests
             Set(67, 5);
             Set(68, 2);
             Set(73, 0x201);
+            Set(1, 0x216);
+            int reg34 = Reg(34);
             Click(W.button_dut_to_gui);
 
             Assert.Equal("0x0034", W.textBox_read_0x02.Text);
@@ -208,6 +210,9 @@ namespace ADRF6720.Tests
             Assert.Equal(2, Reg(68));
             Assert.Equal(new[] { 5, 1, 1 }, new[] { W.combobox_dith_val.SelectedIndex, W.comboBox_VTUNE_DAC_OFFSET.SelectedIndex, W.comboBox_VTUNE_DAC_SLOPE.SelectedIndex });
             Assert.Equal(new[] { 5, 0x201 }, new[] { Reg(67), Reg(73) });
+            // Showing the output range presets no registers.
+            Assert.Equal(new[] { 0x216, reg34 }, new[] { Reg(1), Reg(34) });
+            Assert.True(W.checkbox_reg01_b1.Checked && !W.checkbox_reg01_b0.Checked && W.comboBox_QUAD_DIV_EN.SelectedIndex == 1);
             Assert.Equal(4000, double.Parse(W.textBox_VCO_freq.Text), 6);
             Assert.Equal(2000, double.Parse(W.textBox_lo_out_freq.Text), 6);
             Assert.Equal(25, double.Parse(W.textBox_step_size.Text), 6);
@@ -221,7 +226,8 @@ namespace ADRF6720.Tests
             Pick(W.combobox_vco_sel, 4);
             Set(16, 0x22);
             Set(33, 0x2f);
-            Set(34, 0x3a86);
+            Check(W.checkbox_DRVDIV2_EN, false);
+            Set(34, 0x3aa6);
             Set(48, 0x32);
             Set(64, 0x7c);
             Set(126, 0x8521);
@@ -231,6 +237,9 @@ namespace ADRF6720.Tests
             Assert.True(W.checkbox_reg10_b01.Checked && W.checkbox_reg10_b05.Checked && !W.checkbox_reg10_b02.Checked);
             Assert.Equal(new[] { 4, 1, 2 }, new[] { W.combobox_ref_div_sel.SelectedIndex, W.combobox_PFD_Polarity.SelectedIndex, W.combobox_ref_mux_sel.SelectedIndex });
             Assert.Equal(new[] { 4, 2, 10, 3 }, new[] { W.combobox_vco_sel.SelectedIndex, W.combobox_LO_DRV_LVL.SelectedIndex, W.combobox_VCO_LDO_R2SEL.SelectedIndex, W.combobox_VCO_LDO_R4SEL.SelectedIndex });
+            // DRVDIV2_EN (bit 5) stays on the chip.
+            Assert.True(W.checkbox_DRVDIV2_EN.Checked);
+            Assert.Equal(0x20, Reg(34) & 0x20);
             Assert.Equal(new[] { 2, 3 }, new[] { W.combobox_bal_cin_1.SelectedIndex, W.combobox_bal_cout_1.SelectedIndex });
             Assert.Equal(new[] { 0, 4, 3 }, new[] { W.combobox_clk_edge.SelectedIndex, W.combobox_cpctrl.SelectedIndex, W.combobox_abldly.SelectedIndex });
             Assert.Equal(new[] { "1", "2", "5", "1", "837", "5" }, new[] { W.textBox_FE_VER.Text, W.textBox_BE_VER.Text, W.textBox_VARIANT.Text, W.textBox_IS_RESET.Text, W.textBox_PART_ID.Text, W.textBox_SIF_VER.Text });
@@ -263,13 +272,16 @@ namespace ADRF6720.Tests
             Start();
             var boxes = new[] { W.checkbox_reg01_b0, W.checkbox_reg01_b1, W.checkbox_reg01_b2, W.checkbox_reg01_b3, W.checkbox_reg01_b4,
                 W.checkbox_reg01_b5, W.checkbox_reg01_b6, W.checkbox_reg01_b7, W.checkbox_reg01_b8, W.checkbox_reg01_b10 };
-            AssertEachClickWritesItsBit(boxes, new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 10 }, 1);
+            int[] bits = { 0, 1, 2, 3, 4, 5, 6, 7, 8, 10 };
+            AssertEachClickWritesItsBit(boxes, bits, 1);
 
-            // Clearing bit 0 leaves VCO_LDO_EN (bit 1) alone.
-            Check(W.checkbox_reg01_b1, true);
-            Check(W.checkbox_reg01_b0, true);
-            Check(W.checkbox_reg01_b0, false);
-            Assert.Equal(2, Reg(1) & 3);
+            // Clearing one bit leaves every other bit of register 1 alone.
+            for (int i = 0; i < boxes.Length; i++)
+            {
+                Click(W.EnableAll);
+                Check(boxes[i], false);
+                Assert.Equal(65151 & ~(1 << bits[i]), Reg(1));
+            }
         }
 
         [Fact]
