@@ -261,7 +261,7 @@ namespace ADRF6720
 
             mainform.checkbox_reg10_b01.Click += new System.EventHandler(checkbox_reg10_b01_Click);
             mainform.checkbox_reg10_b02.Click += new System.EventHandler(checkbox_reg10_b02_Click);  
-            mainform.checkbox_reg10_b03.Click += new System.EventHandler(checkbox_reg10_b3_Click);
+            mainform.checkbox_reg10_b03.Click += new System.EventHandler(checkbox_reg10_b03_Click);
             mainform.checkbox_reg10_b04.Click += new System.EventHandler(checkbox_reg10_b04_Click);
             mainform.checkbox_reg10_b05.Click += new System.EventHandler(checkbox_reg10_b05_Click);
             mainform.checkbox_reg10_b06.Click += new System.EventHandler(checkbox_reg10_b06_Click);
@@ -273,7 +273,7 @@ namespace ADRF6720
             mainform.combobox_cscale.SelectedValueChanged += new System.EventHandler(CSCALE_SelectedValueChanged);
             mainform.combobox_bleed.SelectedValueChanged += new System.EventHandler(BLEED_SelectedValueChanged);
             mainform.combobox_ref_mux_sel.SelectedValueChanged += new System.EventHandler(REF_MUX_SEL_SelectedValueChanged);
-            mainform.combobox_PFD_Polarity.SelectedValueChanged += new System.EventHandler(PFD_Polarit_SelectedValueChanged);
+            mainform.combobox_PFD_Polarity.SelectedValueChanged += new System.EventHandler(PFD_Polarity_SelectedValueChanged);
             mainform.combobox_ref_div_sel.SelectedValueChanged += new System.EventHandler(REF_SEL_SelectedValueChanged);
             mainform.combobox_vco_sel.SelectedValueChanged += new System.EventHandler(combobox_VCO_SEL_SelectedValueChanged);
             mainform.checkbox_DIV4_EN.Click += new System.EventHandler(checkbox_DIV4_EN_Click);
@@ -1049,7 +1049,7 @@ namespace ADRF6720
             Write_Click(null, null);  //call the button click write routine
         }
 
-        private static void checkbox_reg10_b3_Click(object sender, EventArgs e)
+        private static void checkbox_reg10_b03_Click(object sender, EventArgs e)
         {
             if (mainform.checkbox_reg10_b03.Checked == true) Reg10 = Reg10 | 0b00000001000;
             else Reg10 = Reg10 & 0b1111111111110111;
@@ -1354,7 +1354,7 @@ namespace ADRF6720
             
         }
 
-        private static void PFD_Polarit_SelectedValueChanged(object sender, EventArgs e)
+        private static void PFD_Polarity_SelectedValueChanged(object sender, EventArgs e)
         {
 
             PFD_Polarity = mainform.combobox_PFD_Polarity.SelectedIndex;
@@ -2271,27 +2271,27 @@ namespace ADRF6720
         {
             Console.WriteLine(String.Format("Entering load_devices routine"));
 
-            string[] imageFiles;
+            string[] textFiles;
             string[] file_array=null;
             string file_path;
 		    bool activity_bool=false;
 
             Console.WriteLine("the current directory is " + Directory.GetCurrentDirectory());
 
-            imageFiles = Directory.GetFiles(Path.Combine(Directory.GetCurrentDirectory(), "device_save_states"), "*.txt");
-            Console.WriteLine("the number of .txt files in the dir is {0}", imageFiles.Length);
+            textFiles = Directory.GetFiles(Path.Combine(Directory.GetCurrentDirectory(), "device_save_states"), "*.txt");
+            Console.WriteLine("the number of .txt files in the dir is {0}", textFiles.Length);
                                                                                                                                                                                                                                                                         
             if (mainform.textBox_textfile.Text.Length>0) file_path = mainform.textBox_textfile.Text; else file_path = "ADRF6720_REGs_Saved";
 
             Console.WriteLine("the correct file is {0}", file_path);
 
-            for (int i = 0; i < imageFiles.Length; i++)
+            for (int i = 0; i < textFiles.Length; i++)
             {
-                if (imageFiles[i] == Path.Combine(Directory.GetCurrentDirectory(), "device_save_states", file_path + ".txt"))
+                if (textFiles[i] == Path.Combine(Directory.GetCurrentDirectory(), "device_save_states", file_path + ".txt"))
                 {
 
-                    Console.WriteLine("the correct file is {0}", imageFiles[i]);
-                    file_array = System.IO.File.ReadAllLines(imageFiles[i]);
+                    Console.WriteLine("the correct file is {0}", textFiles[i]);
+                    file_array = System.IO.File.ReadAllLines(textFiles[i]);
 
                     // Line 0 is the timestamp and line 1 is the PFD frequency, so register lines
                     // start at index 2.
