@@ -1382,7 +1382,7 @@ namespace ADRF6720
             DIV_MODE = mainform.combobox_div_mode.SelectedIndex;
 
             //INCLUDE DIV_MODE BIT IN REGISTER 2
-            Reg02 = (int)(INT + (Int32)(DIV_MODE << 11));
+            Reg02 = (int)(INT + (DIV_MODE << 11));
             Address = 0x02; Data = (UInt16)(Reg02);
             mainform.textbox_Address.Text = "2"; mainform.textbox_write_Data.Text = String.Format("{0}", Reg02);
             Write_Click(null, null);  //call the button click write routine 
@@ -1443,7 +1443,7 @@ namespace ADRF6720
                 
 
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_data.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
+                mainform.textBox_read_data.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
                 
             }
 		}
@@ -1469,12 +1469,12 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x1;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x01.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
+                mainform.textBox_read_0x01.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
 
 
                 // Checkbox Checked changes made from code do not raise Click, so these lines only
                 // update the GUI and send no writes.
-                Reg01_read = (int)(buf[0] * 256 + buf[1]);
+                Reg01_read = buf[0] * 256 + buf[1];
                 Reg01 = Reg01_read;
                 if ((Reg01_read & 0b1) == 0) mainform.checkbox_reg01_b0.Checked = false; else mainform.checkbox_reg01_b0.Checked = true;
                 if ((Reg01_read & 0b10) == 0) mainform.checkbox_reg01_b1.Checked = false; else mainform.checkbox_reg01_b1.Checked = true;
@@ -1506,14 +1506,14 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x2;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x02.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
+                mainform.textBox_read_0x02.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
 
 
-                Reg02_read = (int)(buf[0] * 256 + buf[1]);
+                Reg02_read = buf[0] * 256 + buf[1];
                 Reg02 = Reg02_read;
                 // INT occupies bits 0–10 and DIV_MODE is bit 11. For example, 0x0834 gives INT 52
                 // and DIV_MODE 1.
-                INT = (double)(Reg02_read & 0b11111111111);
+                INT = Reg02_read & 0b11111111111;
                 mainform.textBox_int.Text = String.Format("{0}", INT);
                 Console.WriteLine(String.Format("INT in readback {0}", INT));
 
@@ -1534,13 +1534,13 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x3;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x03.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg03_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x03.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg03_read = buf[0] * 256 + buf[1];
                 Reg03 = Reg03_read;
                 mainform.textBox_frac.Text = String.Format("{0}", (Reg03_read & 0b1111111111111111));
 
                 // FRAC and MOD take the full 16-bit register values.
-                FRAC = (double)(Reg03);
+                FRAC = Reg03;
                 Console.WriteLine(String.Format("FRAC in readback {0}", FRAC));
 
 
@@ -1552,12 +1552,12 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x4;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x04.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg04_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x04.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg04_read = buf[0] * 256 + buf[1];
                 Reg04 = Reg04_read;
                 mainform.textBox_mod.Text = String.Format("{0}", (Reg04_read & 0xffff));
 
-                MOD = (double)(Reg04);
+                MOD = Reg04;
                 Console.WriteLine(String.Format("MOD in readback {0}", MOD));
 
 
@@ -1569,8 +1569,8 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x20;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x20.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg20_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x20.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg20_read = buf[0] * 256 + buf[1];
                 Reg20 = Reg20_read;
 
                  // BLEED is taken from the low 6 bits of register 0x20.
@@ -1595,8 +1595,8 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x10;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x10.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg10_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x10.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg10_read = buf[0] * 256 + buf[1];
                 Reg10 = Reg10_read;
 
                 if ((Reg10_read & 0b10) == 0) mainform.checkbox_reg10_b01.Checked = false; else mainform.checkbox_reg10_b01.Checked = true;
@@ -1618,8 +1618,8 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x21;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x21.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg21_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x21.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg21_read = buf[0] * 256 + buf[1];
                 Reg21 = Reg21_read;
 
                 // REF_SEL codes above 4 are shown as index 4.
@@ -1657,8 +1657,8 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x22;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x22.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg22_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x22.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg22_read = buf[0] * 256 + buf[1];
                 Reg22 = Reg22_read;
 
                 // VCO_SEL codes above 4 are shown as index 4.
@@ -1710,8 +1710,8 @@ namespace ADRF6720
                     myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x30;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x30.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg30_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x30.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg30_read = buf[0] * 256 + buf[1];
                 Reg30 = Reg30_read;
 
                 mainform.combobox_bal_cin_1.SelectedIndex = ((Reg30_read & 0b1111));
@@ -1726,8 +1726,8 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x31;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x31.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg31_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x31.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg31_read = buf[0] * 256 + buf[1];
                 Reg31 = Reg31_read;
 
                 mainform.combobox_MOD_CDAC.SelectedIndex = Reg31_read & 0b111111;
@@ -1742,8 +1742,8 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x32;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x32.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg32_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x32.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg32_read = buf[0] * 256 + buf[1];
                 Reg32 = Reg32_read;
 
                 mainform.combobox_ILO.SelectedIndex = Reg32_read & 0b1111;
@@ -1760,8 +1760,8 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x33;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x33.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg33_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x33.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg33_read = buf[0] * 256 + buf[1];
                 Reg33 = Reg33_read;
 
                 mainform.combobox_DCOFFQ.SelectedIndex = Reg33_read & 0b11111111;
@@ -1777,8 +1777,8 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x40;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x40.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg40_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x40.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg40_read = buf[0] * 256 + buf[1];
                 Reg40 = Reg40_read;
 
                 mainform.combobox_clk_edge.SelectedIndex = ((Reg40_read & 0b11));
@@ -1797,8 +1797,8 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x42;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x42.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg42_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x42.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg42_read = buf[0] * 256 + buf[1];
                 Reg42 = Reg42_read;
 
               
@@ -1814,8 +1814,8 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x43;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x43.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg43_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x43.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg43_read = buf[0] * 256 + buf[1];
                 Reg43 = Reg43_read;
 
                 // The index is capped at 1549.
@@ -1836,8 +1836,8 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x44;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x44.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg44_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x44.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg44_read = buf[0] * 256 + buf[1];
                 Reg44 = Reg44_read;
 
                 mainform.combobox_BANDCAL.SelectedIndex = (Reg44_read & 0b1);
@@ -1851,8 +1851,8 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x45;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x45.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg45_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x45.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg45_read = buf[0] * 256 + buf[1];
                 Reg45 = Reg45_read;
 
 
@@ -1868,8 +1868,8 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x46;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x46.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg46_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x46.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg46_read = buf[0] * 256 + buf[1];
                 Reg46 = Reg46_read;
 
                 myDevice.ControlEndPt.Direction = CyConst.DIR_TO_DEVICE;
@@ -1880,8 +1880,8 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x47;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x47.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg47_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x47.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg47_read = buf[0] * 256 + buf[1];
                 Reg47 = Reg47_read;
 
 
@@ -1893,8 +1893,8 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x48;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x48.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg48_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x48.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg48_read = buf[0] * 256 + buf[1];
                 Reg48 = Reg48_read;
 
 
@@ -1906,8 +1906,8 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x49;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x49.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg49_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x49.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg49_read = buf[0] * 256 + buf[1];
                 Reg49 = Reg49_read;
                 mainform.comboBox_VTUNE_DAC_OFFSET.SelectedIndex = (Reg49_read & 0b111111111);
                 mainform.comboBox_VTUNE_DAC_SLOPE.SelectedIndex = (Reg49_read & 0b11111000000000) / 512;
@@ -1920,8 +1920,8 @@ namespace ADRF6720
                 myDevice.ControlEndPt.Direction = CyConst.DIR_FROM_DEVICE;
                 myDevice.ControlEndPt.Value = 0x60;
                 xferdatasuccess = myDevice.ControlEndPt.XferData(ref buf, ref buf_len);
-                mainform.textBox_read_0x60.Text = String.Format("0x{0:x4}", ((int)(buf[0] * 256 + buf[1])));
-                Reg60_read = (int)(buf[0] * 256 + buf[1]);
+                mainform.textBox_read_0x60.Text = String.Format("0x{0:x4}", buf[0] * 256 + buf[1]);
+                Reg60_read = buf[0] * 256 + buf[1];
                 Reg60 = Reg60_read;
 
 
@@ -1944,10 +1944,10 @@ namespace ADRF6720
                     
                     // Register 126 fields: the low byte holds FE_VER (bits 0–3) and BE_VER (bits
                     // 4–7). The high byte holds VARIANT (bits 0–5) and IS_RESET (bit 7).
-                    int FE_VER = (Int32)(buf[1] & 0b1111);
-                    int BE_VER = (Int32)(buf[1] & 0b11110000) >> 4;
-                    int VARIANT = (Int32)(buf[0] & 0b111111);
-                    int IS_RESET = (Int32)(buf[0] & 0b10000000) >> 7;
+                    int FE_VER = buf[1] & 0b1111;
+                    int BE_VER = (buf[1] & 0b11110000) >> 4;
+                    int VARIANT = buf[0] & 0b111111;
+                    int IS_RESET = (buf[0] & 0b10000000) >> 7;
                     mainform.textBox_FE_VER.Text = String.Format("{0}", FE_VER);
                     mainform.textBox_BE_VER.Text = String.Format("{0}", BE_VER);
                     mainform.textBox_VARIANT.Text = String.Format("{0}", VARIANT);
@@ -1971,8 +1971,8 @@ namespace ADRF6720
                 {
                     // PART_ID is 12 bits: the low nibble of the high byte times 256, plus the low
                     // byte. SIF_VER is the upper nibble of the high byte.
-                    int PART_ID = (Int32)(buf[0] & 0b1111) * 256 + (Int32)(buf[1]);
-                    int SIF_VER = (Int32)(buf[0] & 0b11110000) >> 4;
+                    int PART_ID = (buf[0] & 0b1111) * 256 + buf[1];
+                    int SIF_VER = (buf[0] & 0b11110000) >> 4;
                     mainform.textBox_PART_ID.Text = String.Format("{0}", PART_ID);
                     mainform.textBox_SIF_VER.Text = String.Format("{0}", SIF_VER );
                 }
@@ -2188,7 +2188,7 @@ namespace ADRF6720
 
 
             //INCLUDE DIV_MODE BIT IN REGISTER 2
-            Reg02 = (int)(INT + (Int32)(DIV_MODE << 11));
+            Reg02 = (int)(INT + (DIV_MODE << 11));
             Address = 0x02; Data = (UInt16)(Reg02);
             // The order is INT, then FRAC, then MOD; only the textbox values are sent by
             // Write_Click.
