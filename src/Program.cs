@@ -2069,8 +2069,6 @@ namespace ADRF6720
         /// </summary>
         private static void calc_synth()
         {
-            double vco_calc_enhancement = 0;
-
             //calculate lo_out_freq from step_size and mode_bit
             if (VCO_SEL == 4) //if full bypass, never hit lo_div
             {
@@ -2304,13 +2302,11 @@ namespace ADRF6720
                     }
                     //load the pfd_freq
                     char[] delims = new[] { ':' };
-                    string temp_pfd_freq_string = file_array[1];
-                    string[] temp_pfd_freq_array = temp_pfd_freq_string.Split(delims);
+                    string[] temp_pfd_freq_array = file_array[1].Split(delims);
 
 
                     mainform.textBox_pfd_freq.Text = temp_pfd_freq_array[1];
-                    string temp_string = temp_pfd_freq_array[1];
-                    pfd_freq = System.Convert.ToDouble(temp_string);
+                    pfd_freq = System.Convert.ToDouble(temp_pfd_freq_array[1]);
 
                     //re-write 0x02,0x03,0x04
                     Console.WriteLine(String.Format("re-writing to reg2,3,4"));
