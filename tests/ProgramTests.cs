@@ -8,16 +8,16 @@ using Xunit;
 namespace ADRF6720.Tests
 {
     /// <summary>
-    /// The jobs of ../shared/JOBS.md, run through Program as Main joins it, against the CyUSB
-    /// stand-in, then the rules they rest on. Program's state and the stand-in's registers last for
+    /// What the tool does, run through Program as Main joins it, against the CyUSB stand-in, then
+    /// the rules it rests on. Program's state and the stand-in's registers last for
     /// the process, so all tests share one collection and each sets what it reads.
     /// </summary>
     [Collection("Program")]
-    public class JobTests
+    public class ProgramTests
     {
         static Form1 W { get { return Program.mainform; } }
 
-        static JobTests()
+        static ProgramTests()
         {
             // Program opens its files from the current folder, as when run from its output folder.
             Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
@@ -45,7 +45,7 @@ namespace ADRF6720.Tests
             return buf[0] * 256 + buf[1];
         }
 
-        // Writes a register by hand, as job 4 does.
+        // Writes a register by hand, as the Write button does.
         static void Set(int address, int data)
         {
             W.textbox_Address.Text = address.ToString();
@@ -109,7 +109,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job01_StartReadsTheChipIntoTheWindow()
+        public void StartReadsTheChipIntoTheWindow()
         {
             Main("10", "0000000000110000");
             bool shown = false;
@@ -125,7 +125,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job02_CommandLineWritesOneRegister()
+        public void CommandLineWritesOneRegister()
         {
             Main("22", "0011101010000000");
 
@@ -146,7 +146,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job03_LoadArgumentLoadsTheFirmware()
+        public void LoadArgumentLoadsTheFirmware()
         {
             Main("load");
             Assert.Equal(".hex file successfully loaded", W.textBox_hex_file_loaded.Text);
@@ -157,7 +157,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job04_WriteByHandIsLoggedNewestFirst()
+        public void WriteByHandIsLoggedNewestFirst()
         {
             Start();
             Set(48, 0x12);
@@ -168,7 +168,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job05_ClearWriteEmptiesTheLog()
+        public void ClearWriteEmptiesTheLog()
         {
             Start();
             Set(48, 1);
@@ -178,7 +178,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job06_ReadByHandShowsTheRegister()
+        public void ReadByHandShowsTheRegister()
         {
             Start();
             Set(72, 0x1234);
@@ -189,7 +189,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job07_ReadbackFillsTheWindow()
+        public void ReadbackFillsTheWindow()
         {
             Start();
             Tune("2000");
@@ -246,7 +246,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job08_SoftwareResetWritesZeroToAddressZero()
+        public void SoftwareResetWritesZeroToAddressZero()
         {
             Start();
             Set(0, 0x55);
@@ -256,7 +256,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job09_EnableAllAndDisableAllPresetRegisterOne()
+        public void EnableAllAndDisableAllPresetRegisterOne()
         {
             Start();
             Click(W.EnableAll);
@@ -267,7 +267,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job10_RegisterOneCheckboxesWriteTheirBits()
+        public void RegisterOneCheckboxesWriteTheirBits()
         {
             Start();
             var boxes = new[] { W.checkbox_reg01_b0, W.checkbox_reg01_b1, W.checkbox_reg01_b2, W.checkbox_reg01_b3, W.checkbox_reg01_b4,
@@ -285,7 +285,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job11_Register16CheckboxesWriteTheirBits()
+        public void Register16CheckboxesWriteTheirBits()
         {
             Start();
             var boxes = new[] { W.checkbox_reg10_b01, W.checkbox_reg10_b02, W.checkbox_reg10_b03, W.checkbox_reg10_b04, W.checkbox_reg10_b05,
@@ -294,7 +294,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job12_OutputRangePresetsWriteRegistersOneAnd34()
+        public void OutputRangePresetsWriteRegistersOneAnd34()
         {
             Start();
             // index: register 1, the bits of register 34 that the preset fixes, and their value.
@@ -309,7 +309,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job13_LoFrequencyGivesTheDividerWords()
+        public void LoFrequencyGivesTheDividerWords()
         {
             Start();
             Tune("2000");
@@ -351,7 +351,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job14_IncAndDecStepTheLo()
+        public void IncAndDecStepTheLo()
         {
             Start();
             Tune("2000");
@@ -365,7 +365,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job15_DivModeWritesTheModeBit()
+        public void DivModeWritesTheModeBit()
         {
             Start();
             Tune("2000");
@@ -384,7 +384,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job16_ReferencePathWritesRegister33()
+        public void ReferencePathWritesRegister33()
         {
             Start();
             Tune("2000");
@@ -401,7 +401,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job17_ChargePumpWritesRegister32()
+        public void ChargePumpWritesRegister32()
         {
             Start();
             Pick(W.combobox_bleed, 9);
@@ -411,7 +411,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job18_VcoAndLoDriveWriteRegister34()
+        public void VcoAndLoDriveWriteRegister34()
         {
             Start();
             Pick(W.combobox_vco_sel, 4);
@@ -426,7 +426,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job19_ModulatorListsWriteRegisters48To51()
+        public void ModulatorListsWriteRegisters48To51()
         {
             Start();
             Pick(W.combobox_bal_cin_1, 2);
@@ -444,7 +444,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job20_SigmaDeltaListsWriteRegisters64To68()
+        public void SigmaDeltaListsWriteRegisters64To68()
         {
             Start();
             Pick(W.combobox_clk_edge, 1);
@@ -460,7 +460,7 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job21_VcoBandListsWriteRegisters69_73And96()
+        public void VcoBandListsWriteRegisters69_73And96()
         {
             Start();
             Pick(W.combobox_BAND, 33);
@@ -474,14 +474,14 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job22_SaveWritesTheRegisterFile()
+        public void SaveWritesTheRegisterFile()
         {
             Start();
             Set(48, 0x33);
-            W.textBox_textfile.Text = "job22";
+            W.textBox_textfile.Text = "saved";
             Click(W.button_write_txt);
 
-            string[] lines = File.ReadAllLines(Path.Combine("device_save_states", "job22.txt"));
+            string[] lines = File.ReadAllLines(Path.Combine("device_save_states", "saved.txt"));
             Assert.Equal(24, lines.Length);
             Assert.StartsWith("ADRF6720:", lines[0]);
             Assert.StartsWith("PFD Freq:", lines[1]);
@@ -492,15 +492,15 @@ namespace ADRF6720.Tests
         }
 
         [Fact]
-        public void Job23_LoadReplaysTheFileAndReadsItBack()
+        public void LoadReplaysTheFileAndReadsItBack()
         {
             Start();
             var lines = new[] { "ADRF6720:now", "PFD Freq:38.4" }.Concat(
                 new[] { 0x01, 0x02, 0x03, 0x04, 0x10, 0x20, 0x21, 0x22, 0x30, 0x31, 0x32, 0x33, 0x40, 0x42, 0x43, 0x44, 0x45, 0x46, 0x47, 0x48, 0x49, 0x60 }
                 .Select(a => string.Format("0x{0:x2}:0x{1:x4}", a, a == 0x47 ? 0xbeef : 0)));
-            File.WriteAllLines(Path.Combine("device_save_states", "job23.txt"), lines);
+            File.WriteAllLines(Path.Combine("device_save_states", "replayed.txt"), lines);
             Set(71, 0);
-            W.textBox_textfile.Text = "job23";
+            W.textBox_textfile.Text = "replayed";
             Click(W.button_read_txt);
 
             Assert.Equal(0xbeef, Reg(71));
@@ -509,13 +509,13 @@ namespace ADRF6720.Tests
 
             // A name that matches no file writes nothing.
             Click(W.button_ClearWrite);
-            W.textBox_textfile.Text = "job23x";
+            W.textBox_textfile.Text = "missing";
             Click(W.button_read_txt);
             Assert.Equal("", W.textBoxData.Text);
         }
 
         [Fact]
-        public void Job24_RemovalAndAttachUpdateTheStatusAndStopWrites()
+        public void RemovalAndAttachUpdateTheStatusAndStopWrites()
         {
             Start();
             Set(72, 1);
