@@ -20,7 +20,7 @@ namespace ADRF6720
             int[] counts = { 4, 64, 5, 16, 16, 16, 16, 64, 128, 16, 16, 4, 4, 256, 256, 4, 5, 4, 2, 4, 4096 + 1550, 2, 2, 128, 2, 4, 512, 32, 2 };
             for (int i = 0; i < lists.Length; i++)
             {
-                lists[i].Items.AddRange(Enumerable.Range(0, counts[i]).Select(n => (object)n.ToString()).ToArray());
+                lists[i].Items.AddRange(Enumerable.Range(0, counts[i]).Select(n => n.ToString()).ToArray());
             }
         }
     }
